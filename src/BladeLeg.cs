@@ -65,6 +65,11 @@ public class BladeLeg : MonoBehaviour
             Shoot();
         }
 
+        if (Input.GetButtonDown("Fire2") && shootDelay <= 0)
+        {
+            Slash();
+        }
+
         // The countdown runs after the fire check. A shot sets 0.5, which blocks firing for about
         // half a second.
         if (shootDelay > 0) shootDelay -= Time.deltaTime;
@@ -166,6 +171,7 @@ public class BladeLeg : MonoBehaviour
         shootDelay = 0.5f;
         animator.SetTrigger("shot");
         muzzleFlash.Flash();
+        shotParticle.Play();
         shotgunSound.pitch = Random.Range(0.85f, 1f);
         shotgunSound.Play();
         // Every shot is also repeated by the mirrored copy.

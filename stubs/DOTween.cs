@@ -1,0 +1,123 @@
+// Stand-in for DOTween (DG.Tweening): linear tweens and sequences, played on the host's frame loop over game time.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening;
+
+public delegate void TweenCallback();
+public enum Ease { Linear, OutBack }
+public enum LoopType { Restart, Yoyo }
+
+public class Tween
+{
+    internal float duration, elapsed;
+    internal int loops = 1;
+    internal LoopType loopType;
+    internal Action<float> goTo;
+
+    internal Tween(float duration, Action<float> goTo)
+    {
+        (this.duration, this.goTo) = (duration, goTo);
+        DOTween.tweens.Add(this);
+    }
+
+    // Advances by deltaTime; false once complete. Loops of -1 repeat forever.
+    internal bool Update(float deltaTime)
+    {
+        elapsed += deltaTime;
+        float time = Math.Min(elapsed, duration);
+        if (loops < 0 && duration > 0)
+        {
+            int loop = (int)(elapsed / duration);
+            time = elapsed - loop * duration;
+            if (loopType == LoopType.Yoyo && loop % 2 == 1) time = duration - time;
+        }
+        goTo(time);
+        return loops < 0 || elapsed < duration;
+    }
+}
+
+public class Tweener : Tween
+{
+    internal Tweener(float duration, Action<float> goTo) : base(duration, goTo) { }
+}
+
+public class Sequence : Tween
+{
+    private readonly List<(float at, Tween tween)> items = new List<(float, Tween)>();
+
+    internal Sequence() : base(0, null)
+    {
+        goTo = time => items.ForEach(i => { if (time >= i.at) i.tween.goTo(Math.Min(time - i.at, i.tween.duration)); });
+    }
+
+    public Sequence Append(Tween tween)
+    {
+        DOTween.tweens.Remove(tween);
+        items.Add((duration, tween));
+        duration += tween.duration;
+        return this;
+    }
+
+    public Sequence AppendCallback(TweenCallback callback)
+    {
+        bool called = false;
+        return Append(new Tween(0, _ => { if (!called) callback(); called = true; }));
+    }
+
+    public Sequence AppendInterval(float interval)
+    {
+        duration += interval;
+        return this;
+    }
+}
+
+public static class DOTween
+{
+    internal static readonly List<Tween> tweens = new List<Tween>();
+
+    public static Sequence Sequence() => new Sequence();
+
+    internal static void Update(float deltaTime)
+    {
+        foreach (Tween tween in tweens.ToArray())
+            if (!tween.Update(deltaTime)) tweens.Remove(tween);
+    }
+}
+
+public static class ShortcutExtensions
+{
+    // Takes the start value when it first runs.
+    private static Tweener To(Func<float> get, Action<float> set, float endValue, float duration)
+    {
+        float? from = null;
+        return new Tweener(duration, time =>
+        {
+            from ??= get();
+            set(from.Value + (endValue - from.Value) * (duration > 0 ? time / duration : 1));
+        });
+    }
+
+    public static Tweener DOScaleY(this Transform target, float endValue, float duration) =>
+        To(() => target.localScale.y, v => target.localScale = new Vector3(target.localScale.x, v, target.localScale.z), endValue, duration);
+
+    // The uniform scale follows x.
+    public static Tweener DOScale(this Transform target, float endValue, float duration) =>
+        To(() => target.localScale.x, v => target.localScale = Vector3.one * v, endValue, duration);
+
+    public static Tweener DOFade(this Text target, float endValue, float duration) =>
+        To(() => target.color.a, v => target.color.a = v, endValue, duration);
+
+    public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
+        To(() => target.alpha, v => target.alpha = v, endValue, duration);
+
+    public static T SetEase<T>(this T tween, Ease ease) where T : Tween => tween;
+
+    public static T SetLoops<T>(this T tween, int loops, LoopType loopType) where T : Tween
+    {
+        (tween.loops, tween.loopType) = (loops, loopType);
+        return tween;
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unity's UI text (UnityEngine.UI). Nothing is drawn.
+namespace UnityEngine.UI;
+
+public class Text : Component
+{
+    public string text = "";
+    public Color color = new Color(1, 1, 1);
+}
