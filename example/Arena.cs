@@ -1,5 +1,5 @@
-// The host's part, standing in for the editor that loads the scene: it builds the arena as the scene
-// would hold it, runs its frames and plays it from typed lines: seconds[, Axis=value]...[, Button]...
+// The host's part, standing in for the editor that loads the scene: it builds the arena as the scene would
+// hold it, runs its frames and plays it from typed lines.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -12,79 +12,72 @@ using Object = UnityEngine.Object;
 public class Arena
 {
     public const int PlayerLayer = 8, EnemyLayer = 9;
-
     public BladeLeg player;
     public EnemySequencer sequencer;
-    public BloodGate bloodGate;
-    public Border border;
-    public EndScreen endScreen;
-    public EnemyBlood blood;
 
     public static Arena Build(bool god = false)
     {
         Host.Clear();
-        Arena a = new Arena();
         GameObject manager = new GameObject("GameManager");
         manager.AddComponent<GameManager>();
-        a.blood = manager.AddComponent<EnemyBlood>();
-        a.blood.particles = manager.AddComponent<ParticleSystem>();
+        manager.AddComponent<EnemyBlood>().particles = manager.AddComponent<ParticleSystem>();
+        new GameObject("Border").AddComponent<Border>().material = new Material();
+        GameObject end = new GameObject("EndScreen");
+        EndScreen endScreen = end.AddComponent<EndScreen>();
+        endScreen.endText = end.AddComponent<Text>();
+        endScreen.buttons = end.AddComponent<CanvasGroup>();
 
-        GameObject body = new GameObject("Player") { tag = "Player", layer = PlayerLayer };
-        body.AddComponent<Rigidbody>();
-        body.AddComponent<SphereCollider>().radius = 0.4f;
+        GameObject body = Body("Player", PlayerLayer, true);
+        body.tag = "Player";
         body.AddComponent<Animator>();
-        BladeLeg p = a.player = body.AddComponent<BladeLeg>();
+        BladeLeg p = body.AddComponent<BladeLeg>();
         p.god = god;
         p.slashLayerMask = 1 << EnemyLayer;
         GameObject cam = Child("Camera", body, Vector3.zero);
         p.cam = cam.AddComponent<CinemachineVirtualCamera>();
-        cam.AddComponent<CinemachineComposer>().m_TrackedObjectOffset = new Vector3(0, 1.5f, 0);
+        cam.AddComponent<CinemachineComposer>().m_TrackedObjectOffset = Vector3.up * 1.5f;
         cam.AddComponent<Animator>();
-        GameObject gun = Child("Gun", body, new Vector3(0, 0, 0.5f));
+        GameObject gun = Child("Gun", body, Vector3.forward / 2);
         p.muzzleFlash = gun.AddComponent<MuzzlleFlash>();
         p.muzzleFlash.flash = Child("Flash", gun, Vector3.zero);
         p.muzzleFlash.flash.SetActive(false);
         p.shotgunSound = gun.AddComponent<AudioSource>();
         p.shotParticle = gun.AddComponent<ParticleSystem>();
+        body.SetActive(true);
 
-        a.bloodGate = new GameObject("BloodGate").AddComponent<BloodGate>();
-        a.bloodGate.material = new Material();
-        a.border = new GameObject("Border").AddComponent<Border>();
-        a.border.material = new Material();
-        GameObject end = new GameObject("EndScreen");
-        a.endScreen = end.AddComponent<EndScreen>();
-        a.endScreen.endText = end.AddComponent<Text>();
-        a.endScreen.buttons = end.AddComponent<CanvasGroup>();
-
-        // The four gates stand 20 from the origin, facing it, and are the spawn points too.
-        EnemySequencer s = a.sequencer = new GameObject("EnemySequencer").AddComponent<EnemySequencer>();
-        s.spawnPositions = a.bloodGate.bloodGates = new[] { Vector3.forward, Vector3.right, -Vector3.forward, -Vector3.right }.Select(d =>
+        // Each gate, 20 from the origin and facing it, is a spawn point too.
+        BloodGate bloodGate = new GameObject("BloodGate").AddComponent<BloodGate>();
+        bloodGate.material = new Material();
+        EnemySequencer s = new GameObject("EnemySequencer").AddComponent<EnemySequencer>();
+        s.spawnPositions = bloodGate.bloodGates = new[] { 0, 90, 180, 270 }.Select(yaw =>
         {
-            GameObject gate = Child("Gate", a.bloodGate.gameObject, d * 20);
+            GameObject gate = Child("Gate", bloodGate.gameObject, Quaternion.Euler(0, yaw, 0) * Vector3.forward * 20);
             gate.AddComponent<AudioSource>();
-            gate.transform.rotation = Quaternion.LookRotation(-d);
+            gate.transform.localRotation = Quaternion.Euler(0, yaw + 180, 0);
             return gate.transform;
         }).ToArray();
-        s.spidercat = Enemy("Crawler", 0.4f, true).AddComponent<Crawler>();
-        s.tower = Enemy("Tower", 1, true).AddComponent<Tower>();
-        GameObject floater = Enemy("Floater", 0.5f, false);
+        s.spidercat = Body("Crawler", EnemyLayer, true).AddComponent<Crawler>();
+        s.tower = Body("Tower", EnemyLayer, true).AddComponent<Tower>();
+        GameObject floater = Body("Floater", EnemyLayer, false);
         s.her = floater.AddComponent<Floater>();
         s.her.heart = Child("Heart", floater, Vector3.zero).transform;
         s.her.lineRenderer = floater.AddComponent<LineRenderer>();
         s.her.shotSound = floater.AddComponent<AudioSource>();
         s.her.rayMask = 1 << PlayerLayer;
-        GameObject mirrored = Enemy("Mirrored", 0.4f, false);
+        GameObject mirrored = Body("Mirrored", EnemyLayer, false);
         s.mirroredBladeLeg = mirrored.AddComponent<MirroredBladeLeg>();
-        s.mirroredBladeLeg.shotParticle = Child("Gun", mirrored, new Vector3(0, 0, 0.5f)).AddComponent<ParticleSystem>();
-        return a;
+        s.mirroredBladeLeg.shotParticle = Child("Gun", mirrored, Vector3.forward / 2).AddComponent<ParticleSystem>();
+        // The scene's first frame, in which every part registers.
+        Host.Frame();
+        return new Arena { player = p, sequencer = s };
     }
 
-    // An inactive prefab on the enemies' layer.
-    private static GameObject Enemy(string name, float radius, bool rigidbody)
+    // An inactive object with a collider, as the prefabs are.
+    private static GameObject Body(string name, int layer, bool rigidbody)
     {
-        GameObject o = new GameObject(name) { layer = EnemyLayer };
+        GameObject o = new GameObject(name) { layer = layer };
         o.SetActive(false);
-        o.AddComponent<SphereCollider>().radius = radius;
+        o.AddComponent<SphereCollider>().radius = 0.4f;
         if (rigidbody) o.AddComponent<Rigidbody>();
         return o;
     }
@@ -102,16 +95,15 @@ public class Arena
         for (int i = 0; i < Math.Round(seconds / Host.deltaTime); i++) Host.Frame();
     }
 
-    // Holds the line's axes for its seconds and presses its buttons on the first frame; false when it cannot be read.
+    // "seconds[, Axis=value]...[, Button]...": the axes are held, the buttons pressed on the first frame.
     public bool Play(string line)
     {
-        string[] parts = line.Split(',').Select(x => x.Trim()).ToArray();
-        string[][] axes = parts.Skip(1).Where(x => x.Contains('=')).Select(x => x.Split('=')).ToArray();
-        if (!float.TryParse(parts[0], out float seconds) || axes.Any(x => x.Length != 2 || !float.TryParse(x[1], out _))) return false;
-        foreach (string button in parts.Skip(1).Where(x => !x.Contains('='))) Host.Press(button);
-        foreach (string[] axis in axes) Host.SetAxis(axis[0].Trim(), float.Parse(axis[1]));
+        string[] parts = line.Split(',');
+        string[][] inputs = parts.Skip(1).Select(x => x.Split('=').Select(y => y.Trim()).ToArray()).ToArray();
+        if (!float.TryParse(parts[0], out float seconds) || inputs.Any(x => x.Length > 2 || x.Length == 2 && !float.TryParse(x[1], out _))) return false;
+        foreach (string[] x in inputs) if (x.Length == 1) Host.Press(x[0]); else Host.SetAxis(x[0], float.Parse(x[1]));
         Run(seconds);
-        foreach (string[] axis in axes) Host.SetAxis(axis[0].Trim(), 0);
+        foreach (string[] x in inputs) if (x.Length == 2) Host.SetAxis(x[0], 0);
         return true;
     }
 
@@ -119,16 +111,16 @@ public class Arena
     {
         GameManager gm = GameManager.gameManager;
         Animator animator = player.GetComponent<Animator>();
-        GameObject mirrored = sequencer.mirroredBladeLeg.gameObject;
-        string gates = string.Join("/", bloodGate.bloodGates.Select(g => g.localScale.y.ToString("F2")));
-        return $"t={Time.time:F2} pos={V(player.transform.position)} yaw={player.transform.rotation.eulerAngles.y:F0} " +
-            $"aim={animator.GetFloat("aim"):F2} frozen={player.frozen} dead={animator.GetBool("death")} " +
-            $"crawlers={Object.FindObjectsOfType<Crawler>().Length} towers={Object.FindObjectsOfType<Tower>().Length} " +
-            $"floaters={Object.FindObjectsOfType<Floater>().Length} mirrored={mirrored.activeSelf}@{V(mirrored.transform.position)} " +
-            $"gates={gates} blood={blood.particles.particleCount} over={gm.gameOver} won={gm.gameWon} end=\"{endScreen.endText.text}\" " +
-            $"endAlpha={endScreen.endText.color.a:F2} buttons={endScreen.buttons.alpha:F2} cursor={Cursor.lockState}";
+        Transform t = player.transform, m = sequencer.mirroredBladeLeg.transform;
+        return $"t={Time.time:F2} pos={V(t.position)} yaw={t.rotation.eulerAngles.y:F0} aim={animator.GetFloat("aim"):F2} " +
+            $"frozen={player.frozen} dead={animator.GetBool("death")} crawlers={Count<Crawler>()} towers={Count<Tower>()} " +
+            $"floaters={Count<Floater>()} mirrored={m.gameObject.activeSelf}@{V(m.position)} " +
+            $"gates={string.Join("/", gm.bloodGate.bloodGates.Select(g => g.localScale.y.ToString("F2")))} " +
+            $"blood={gm.enemyBlood.particles.particleCount} over={gm.gameOver} won={gm.gameWon} end=\"{gm.endScreen.endText.text}\" " +
+            $"endAlpha={gm.endScreen.endText.color.a:F2} buttons={gm.endScreen.buttons.alpha:F2} cursor={Cursor.lockState}";
     }
 
+    private static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
     private static string V(Vector3 v) => $"({v.x:F2},{v.y:F2},{v.z:F2})";
 
     private static void Main(string[] args)
@@ -136,6 +128,6 @@ public class Arena
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Arena arena = Build(args.Contains("god"));
         for (string line; (line = Console.ReadLine()) != null;)
-            Console.WriteLine(arena.Play(line) ? arena.Status() : "usage: seconds[, Axis=value]...[, Button]...  axes: Horizontal, Vertical, Mouse X, Mouse Y; buttons: Fire1, Fire2");
+            Console.WriteLine(arena.Play(line) ? arena.Status() : "usage: seconds[, Axis=value]...[, Button]...");
     }
 }

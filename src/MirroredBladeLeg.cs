@@ -32,7 +32,6 @@ public class MirroredBladeLeg : MonoBehaviour
 
     public void Shoot()
     {
-        // A particle system on an inactive object does not play.
         shotParticle.Play();
     }
 

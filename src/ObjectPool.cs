@@ -1,19 +1,19 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// One pool of recycled instances per prefab. Spawn reuses a recycled instance or makes a new one;
-/// Recycle hides an instance and keeps it for its prefab's next Spawn.
+/// Pools the instances of each prefab. Recycle hides an instance; Spawn reuses a hidden instance of
+/// the prefab, or makes a new one.
 /// </summary>
 public static class ObjectPool
 {
-    private static readonly Dictionary<Component, Stack<Component>> pools = new Dictionary<Component, Stack<Component>>();
     private static readonly Dictionary<Component, Component> prefabs = new Dictionary<Component, Component>();
 
     public static T Spawn<T>(this T prefab, Vector3 position, Quaternion rotation) where T : Component
     {
-        if (!pools.ContainsKey(prefab)) pools[prefab] = new Stack<Component>();
-        T obj = pools[prefab].Count > 0 ? (T)pools[prefab].Pop() : Object.Instantiate(prefab);
+        T obj = (T)prefabs.Keys.FirstOrDefault(o => prefabs[o] == prefab && !o.gameObject.activeSelf);
+        if (!obj) obj = Object.Instantiate(prefab);
         prefabs[obj] = prefab;
         obj.transform.position = position;
         obj.transform.rotation = rotation;
@@ -25,6 +25,5 @@ public static class ObjectPool
     public static void Recycle<T>(this T obj) where T : Component
     {
         obj.gameObject.SetActive(false);
-        pools[prefabs[obj]].Push(obj);
     }
 }

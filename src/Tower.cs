@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Tower dropped from the sky. It falls under its rigidbody's gravity, kills the player on contact
-/// and dies from any hit.
+/// Tower dropped from the sky. It falls, kills the player on contact and dies from any hit.
 /// </summary>
 public class Tower : MonoBehaviour
 {

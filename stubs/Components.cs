@@ -1,20 +1,17 @@
 // Stand-in for the Unity engine's built-in components and services (UnityEngine): physics with sphere
 // colliders, particles, animator, audio, time, input, cursor. Nothing is drawn or heard.
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using Stubs;
 
 namespace UnityEngine;
 
 public enum ForceMode { Force, Impulse }
-public enum CursorLockMode { None, Locked, Confined }
+public enum CursorLockMode { None, Locked }
 
 public class Rigidbody : Component
 {
     public Vector3 velocity, angularVelocity;
     public bool useGravity = true, freezeRotation;
-
     public void AddTorque(float x, float y, float z, ForceMode mode) => angularVelocity += new Vector3(x, y, z);
 }
 
@@ -40,26 +37,22 @@ public struct LayerMask
 public static class Physics
 {
     public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-    internal static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+    private static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
     public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
-        Object.FindObjectsOfType<SphereCollider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && Touch(c, position, radius)).ToArray<Collider>();
+        Object.FindObjectsOfType<SphereCollider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && Touch(c, position, radius)).ToArray();
 
     private static bool Touch(SphereCollider c, Vector3 position, float radius) => (c.transform.position - position).magnitude < c.radius + radius;
 
-    // Moves the bodies (gravity, a floor at y = 0 with friction) and sends OnCollisionEnter at the first contact of two colliders.
+    // Gravity, a floor at y = 0, and OnCollisionEnter at two colliders' first contact.
     internal static void Step(float deltaTime)
     {
         foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>())
         {
             if (r.useGravity) r.velocity += gravity * deltaTime;
             Vector3 p = r.transform.position + r.velocity * deltaTime;
+            if (p.y < 0) p.y = r.velocity.y = 0;
             r.transform.position = p;
-            if (p.y > 0) continue;
-            // On the floor, friction slows the body by 6 units per second each second.
-            Vector3 slide = new Vector3(r.velocity.x, 0, r.velocity.z);
-            r.velocity = slide - slide.normalized * Math.Min(slide.magnitude, 6 * deltaTime);
-            r.transform.position = new Vector3(p.x, 0, p.z);
         }
         SphereCollider[] colliders = Object.FindObjectsOfType<SphereCollider>();
         touching.RemoveWhere(pair => !colliders.Contains(pair.Item1) || !colliders.Contains(pair.Item2));
@@ -79,21 +72,16 @@ public static class Physics
 
 public class ParticleSystem : Component
 {
-    // The shot's reach: how far and how many degrees to each side of its heading it hits.
-    private const float range = 12, angle = 20;
-
-    public bool isPlaying { get; private set; }
     public int particleCount { get; private set; }
 
-    // Every active collider within reach, outside the object that this system belongs to, gets OnParticleCollision.
+    // Hits the colliders up to 12 ahead and 20 degrees aside, outside its own object.
     public void Play()
     {
         if (!gameObject.activeInHierarchy) return;
-        isPlaying = true;
         foreach (SphereCollider c in Object.FindObjectsOfType<SphereCollider>())
         {
             Vector3 to = c.transform.position - transform.position;
-            if (c.transform.root != transform.root && to.magnitude < range + c.radius && Vector3.Angle(transform.forward, to) < angle)
+            if (c.transform.root != transform.root && to.magnitude < 12 + c.radius && Vector3.Angle(transform.forward, to) < 20)
                 c.SendMessage("OnParticleCollision", gameObject);
         }
     }
@@ -104,7 +92,6 @@ public class ParticleSystem : Component
 public class Animator : Component
 {
     private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
-
     public void SetFloat(string name, float value) => parameters[name] = value;
     public void SetBool(string name, bool value) => parameters[name] = value ? 1 : 0;
     public void SetTrigger(string name) => SetBool(name, true);
@@ -123,8 +110,7 @@ public class LineRenderer : Component
 {
     public bool enabled = true;
     public float widthMultiplier = 1;
-    private readonly Vector3[] positions = new Vector3[2];
-    public void SetPosition(int index, Vector3 position) => positions[index] = position;
+    public void SetPosition(int index, Vector3 position) { }
 }
 
 public class Material
@@ -147,7 +133,6 @@ public static class Input
 {
     internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
     internal static readonly HashSet<string> pressed = new HashSet<string>();
-
     public static float GetAxis(string axisName) => axes.GetValueOrDefault(axisName);
     public static bool GetButtonDown(string buttonName) => pressed.Contains(buttonName);
 }
@@ -155,7 +140,7 @@ public static class Input
 public static class Cursor
 {
     public static CursorLockMode lockState { get; set; }
-    public static bool visible { get; set; } = true;
+    public static bool visible { get; set; }
 }
 
 public static class Random

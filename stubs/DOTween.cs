@@ -7,14 +7,13 @@ using UnityEngine.UI;
 namespace DG.Tweening;
 
 public delegate void TweenCallback();
-public enum Ease { Linear, OutBack }
-public enum LoopType { Restart, Yoyo }
+public enum Ease { OutBack }
+public enum LoopType { Yoyo }
 
 public class Tween
 {
     internal float duration, elapsed;
-    internal int loops = 1;
-    internal LoopType loopType;
+    internal bool endless;
     internal Action<float> goTo;
 
     internal Tween(float duration, Action<float> goTo)
@@ -23,35 +22,23 @@ public class Tween
         DOTween.tweens.Add(this);
     }
 
-    // Advances by deltaTime; false once complete. Loops of -1 repeat forever.
+    // False once complete. An endless tween runs forth and back.
     internal bool Update(float deltaTime)
     {
         elapsed += deltaTime;
-        float time = Math.Min(elapsed, duration);
-        if (loops < 0 && duration > 0)
-        {
-            int loop = (int)(elapsed / duration);
-            time = elapsed - loop * duration;
-            if (loopType == LoopType.Yoyo && loop % 2 == 1) time = duration - time;
-        }
-        goTo(time);
-        return loops < 0 || elapsed < duration;
+        int loop = endless ? (int)(elapsed / duration) : 0;
+        float time = Math.Min(elapsed - loop * duration, duration);
+        goTo(loop % 2 == 1 ? duration - time : time);
+        return endless || elapsed < duration;
     }
-}
-
-public class Tweener : Tween
-{
-    internal Tweener(float duration, Action<float> goTo) : base(duration, goTo) { }
 }
 
 public class Sequence : Tween
 {
     private readonly List<(float at, Tween tween)> items = new List<(float, Tween)>();
 
-    internal Sequence() : base(0, null)
-    {
+    internal Sequence() : base(0, null) =>
         goTo = time => items.ForEach(i => { if (time >= i.at) i.tween.goTo(Math.Min(time - i.at, i.tween.duration)); });
-    }
 
     public Sequence Append(Tween tween)
     {
@@ -90,34 +77,35 @@ public static class DOTween
 public static class ShortcutExtensions
 {
     // Takes the start value when it first runs.
-    private static Tweener To(Func<float> get, Action<float> set, float endValue, float duration)
+    private static Tween To(Func<float> get, Action<float> set, float endValue, float duration)
     {
         float? from = null;
-        return new Tweener(duration, time =>
+        return new Tween(duration, time =>
         {
             from ??= get();
             set(from.Value + (endValue - from.Value) * (duration > 0 ? time / duration : 1));
         });
     }
 
-    public static Tweener DOScaleY(this Transform target, float endValue, float duration) =>
-        To(() => target.localScale.y, v => target.localScale = new Vector3(target.localScale.x, v, target.localScale.z), endValue, duration);
+    public static Tween DOScaleY(this Transform target, float endValue, float duration) =>
+        To(() => target.localScale.y, v => target.localScale.y = v, endValue, duration);
 
     // The uniform scale follows x.
-    public static Tweener DOScale(this Transform target, float endValue, float duration) =>
+    public static Tween DOScale(this Transform target, float endValue, float duration) =>
         To(() => target.localScale.x, v => target.localScale = Vector3.one * v, endValue, duration);
 
-    public static Tweener DOFade(this Text target, float endValue, float duration) =>
+    public static Tween DOFade(this Text target, float endValue, float duration) =>
         To(() => target.color.a, v => target.color.a = v, endValue, duration);
 
-    public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
+    public static Tween DOFade(this CanvasGroup target, float endValue, float duration) =>
         To(() => target.alpha, v => target.alpha = v, endValue, duration);
 
     public static T SetEase<T>(this T tween, Ease ease) where T : Tween => tween;
 
+    // Only endless yoyo loops (-1) are served.
     public static T SetLoops<T>(this T tween, int loops, LoopType loopType) where T : Tween
     {
-        (tween.loops, tween.loopType) = (loops, loopType);
+        tween.endless = loops < 0;
         return tween;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the editor's player loop (not Unity API): runs one frame at a time in Unity's order, takes the
-// input that the host types, and clears the world between tests.
+// host's input, and clears the world between tests.
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
@@ -19,15 +19,10 @@ public static class Host
     // Start before a behaviour's first update, then FixedUpdate, physics, Update, coroutines, tweens, LateUpdate.
     public static void Frame()
     {
-        time += deltaTime;
-        Time.time = (float)time;
+        Time.time = (float)(time += deltaTime);
         Time.deltaTime = deltaTime;
         foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
-            if (!b.started)
-            {
-                b.started = true;
-                b.Call("Start");
-            }
+            if (!b.started) b.Begin();
         Send("FixedUpdate");
         Physics.Step(deltaTime);
         Send("Update");
@@ -49,10 +44,8 @@ public static class Host
         objects.Clear();
         coroutines.Clear();
         DOTween.tweens.Clear();
-        Physics.touching.Clear();
         Input.axes.Clear();
         time = 0;
         Cursor.lockState = CursorLockMode.None;
-        Cursor.visible = true;
     }
 }

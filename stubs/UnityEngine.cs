@@ -6,11 +6,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Stubs;
+using N = System.Numerics;
 
 namespace UnityEngine;
 
 public class Object
 {
+    internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     public string name;
 
     public static implicit operator bool(Object exists) => exists != null;
@@ -18,14 +20,14 @@ public class Object
     public static T[] FindObjectsOfType<T>() where T : Object =>
         Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 
-    // Copies the whole hierarchy with its components and points the references inside the copy at the copy.
+    // Copies the object with its children, pointing the references inside the copy at the copy.
     public static T Instantiate<T>(T original) where T : Object
     {
         var map = new Dictionary<Object, Object>();
-        GameObject copy = (original as GameObject ?? (original as Component).gameObject).Copy(map, null);
+        GameObject copy = (original as Component).gameObject.Copy(map, null);
         foreach (Component c in map.Values.OfType<Component>())
             for (Type type = c.GetType(); type != typeof(Object); type = type.BaseType)
-                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (FieldInfo f in type.GetFields(Members | BindingFlags.DeclaredOnly))
                     if (f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped);
         copy.Enable();
         return (T)map[original];
@@ -48,7 +50,7 @@ public class GameObject : Object
     }
 
     public bool activeSelf => active;
-    public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+    public bool activeInHierarchy => active && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
 
     public T AddComponent<T>() where T : Component
     {
@@ -60,7 +62,6 @@ public class GameObject : Object
     }
 
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-
     public bool CompareTag(string tag) => this.tag == tag;
 
     // Deactivating stops the coroutines of the behaviours below.
@@ -89,13 +90,12 @@ public class GameObject : Object
     {
         GameObject copy = new GameObject(name) { tag = tag, layer = layer, active = active };
         Transform t = copy.transform;
-        map[this] = copy;
-        map[transform] = t;
+        (map[this], map[transform]) = (copy, t);
         (t.localPosition, t.localRotation, t.localScale) = (transform.localPosition, transform.localRotation, transform.localScale);
         if (parent) t.SetParent(parent, false);
-        foreach (Component c in components.Where(c => c != transform))
+        foreach (Component c in components.Skip(1))
         {
-            Component k = c.Clone();
+            Component k = (Component)c.Clone();
             if (k is MonoBehaviour b) b.awake = b.started = false;
             copy.components.Add(k);
             map[c] = k;
@@ -109,23 +109,22 @@ public class Component : Object
 {
     public GameObject gameObject;
     public Transform transform => gameObject.transform;
-
     public T GetComponent<T>() => gameObject.GetComponent<T>();
     public bool CompareTag(string tag) => gameObject.CompareTag(tag);
     public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
-    internal Component Clone() => (Component)MemberwiseClone();
+    internal object Clone() => MemberwiseClone();
 }
 
-// A child's position and rotation are kept relative to its parent, so it moves with it.
+// A child keeps its position and rotation relative to its parent, so it moves with it.
 public class Transform : Component
 {
     public Vector3 localPosition;
     public Quaternion localRotation = Quaternion.identity;
     public Vector3 localScale = Vector3.one;
     internal readonly List<Transform> children = new List<Transform>();
-
     public Transform parent { get; private set; }
     public Transform root => parent ? parent.root : this;
+    public Vector3 forward => rotation * Vector3.forward;
 
     // Only worldPositionStays = false is served: the local position and rotation stay.
     public void SetParent(Transform parent, bool worldPositionStays)
@@ -146,8 +145,6 @@ public class Transform : Component
         set => localRotation = parent ? Quaternion.Inverse(parent.rotation) * value : value;
     }
 
-    public Vector3 forward => rotation * Vector3.forward;
-
     public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
     public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -160,15 +157,19 @@ public class Transform : Component
 
 public class MonoBehaviour : Component
 {
-    private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
     internal bool awake, started;
 
-    // Runs the routine to its first yield; the host resumes it.
     public Coroutine StartCoroutine(IEnumerator routine)
     {
         Coroutine c = new Coroutine { owner = this, routine = routine };
         if (c.Step()) Host.coroutines.Add(c);
         return c;
+    }
+
+    internal void Begin()
+    {
+        started = true;
+        Call("Start");
     }
 
     internal void Enable()
@@ -178,12 +179,10 @@ public class MonoBehaviour : Component
         Call("OnEnable");
     }
 
-    // Unity messages are found by name; a Start that returns a routine runs as a coroutine.
+    // A Start that returns a routine runs as a coroutine.
     internal void Call(string name, object value = null)
     {
-        (Type, string) key = (GetType(), name);
-        if (!methods.TryGetValue(key, out MethodInfo m))
-            methods[key] = m = GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        MethodInfo m = GetType().GetMethod(name, Members);
         if (m?.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }) is IEnumerator routine) StartCoroutine(routine);
     }
 }
@@ -206,7 +205,7 @@ public class Coroutine
 public class WaitForSeconds
 {
     internal readonly float seconds;
-    public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    public WaitForSeconds(float seconds) => this.seconds = seconds;
 }
 
 public struct Vector2
@@ -217,14 +216,12 @@ public struct Vector2
 public struct Vector3
 {
     public float x, y, z;
-    public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+    public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
 
     public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 one => new Vector3(1, 1, 1);
     public static Vector3 up => new Vector3(0, 1, 0);
-    public static Vector3 right => new Vector3(1, 0, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
-
     public float magnitude => MathF.Sqrt(Dot(this, this));
     public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
@@ -232,70 +229,52 @@ public struct Vector3
     public static Vector3 operator -(Vector3 a) => a * -1;
     public static Vector3 operator -(Vector3 a, Vector3 b) => a + -b;
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-    public static Vector3 operator *(float d, Vector3 a) => a * d;
     public static Vector3 operator /(Vector3 a, float d) => a * (1 / d);
 
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static float Angle(Vector3 from, Vector3 to) => MathF.Acos(Math.Clamp(Dot(from.normalized, to.normalized), -1, 1)) * 180 / MathF.PI;
 
-    // Turns current toward target by at most maxRadiansDelta; its length moves by at most maxMagnitudeDelta.
     public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
     {
         float length = current.magnitude + Math.Clamp(target.magnitude - current.magnitude, -maxMagnitudeDelta, maxMagnitudeDelta);
-        float angle = Angle(current, target) * MathF.PI / 180;
-        Vector3 direction = angle <= maxRadiansDelta ? target : Quaternion.AngleAxis(maxRadiansDelta * 180 / MathF.PI, Cross(current, target)) * current;
-        return direction.normalized * length;
+        float degrees = maxRadiansDelta * 180 / MathF.PI;
+        return (Angle(current, target) <= degrees ? target : Quaternion.AngleAxis(degrees, Cross(current, target)) * current).normalized * length;
     }
 }
 
 public struct Quaternion
 {
-    public float x, y, z, w;
-    public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+    private readonly N.Quaternion q;
+    private Quaternion(N.Quaternion q) => this.q = q;
 
-    public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-
-    public static Quaternion AngleAxis(float angle, Vector3 axis)
-    {
-        float half = angle * MathF.PI / 360;
-        Vector3 v = axis.normalized * MathF.Sin(half);
-        return new Quaternion(v.x, v.y, v.z, MathF.Cos(half));
-    }
-
-    // Unity's order: z, then x, then y.
-    public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+    public static Quaternion identity => new Quaternion(N.Quaternion.Identity);
+    public static Quaternion AngleAxis(float angle, Vector3 axis) =>
+        new Quaternion(N.Quaternion.CreateFromAxisAngle(N.Vector3.Normalize(new N.Vector3(axis.x, axis.y, axis.z)), angle * MathF.PI / 180));
+    public static Quaternion Euler(float x, float y, float z) => new Quaternion(N.Quaternion.CreateFromYawPitchRoll(y * MathF.PI / 180, x * MathF.PI / 180, z * MathF.PI / 180));
     public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
+    public static Quaternion LookRotation(Vector3 forward) => Euler(-Degrees(MathF.Asin(forward.normalized.y)), Degrees(MathF.Atan2(forward.x, forward.z)), 0);
+    public static Quaternion Inverse(Quaternion r) => new Quaternion(N.Quaternion.Inverse(r.q));
+    public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(a.q * b.q);
 
-    public static Quaternion LookRotation(Vector3 forward) =>
-        Euler(-MathF.Asin(forward.normalized.y) * 180 / MathF.PI, MathF.Atan2(forward.x, forward.z) * 180 / MathF.PI, 0);
-
-    public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+    public static Vector3 operator *(Quaternion r, Vector3 v)
+    {
+        N.Vector3 t = N.Vector3.Transform(new N.Vector3(v.x, v.y, v.z), r.q);
+        return new Vector3(t.X, t.Y, t.Z);
+    }
 
     public Vector3 eulerAngles => new Vector3(
-        Degrees(MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))),
-        Degrees(MathF.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))),
-        Degrees(MathF.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
+        Degrees(MathF.Asin(Math.Clamp(2 * (q.W * q.X - q.Y * q.Z), -1, 1))),
+        Degrees(MathF.Atan2(2 * (q.X * q.Z + q.W * q.Y), 1 - 2 * (q.X * q.X + q.Y * q.Y))),
+        Degrees(MathF.Atan2(2 * (q.X * q.Y + q.W * q.Z), 1 - 2 * (q.X * q.X + q.Z * q.Z))));
 
     private static float Degrees(float radians) => (radians * 180 / MathF.PI + 360) % 360;
-
-    public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
-        a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-        a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
-        a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
-        a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-
-    public static Vector3 operator *(Quaternion q, Vector3 v)
-    {
-        Vector3 u = new Vector3(q.x, q.y, q.z), t = 2 * Vector3.Cross(u, v);
-        return v + q.w * t + Vector3.Cross(u, t);
-    }
 }
 
 public struct Color
 {
     public float r, g, b, a;
-    public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
+    public Color(float r, float g, float b) => (this.r, this.g, this.b, a) = (r, g, b, 1);
     public static Color red => new Color(1, 0, 0);
     public static Color yellow => new Color(1, 0.92f, 0.016f);
 }
