@@ -1,5 +1,4 @@
-// The host's part, standing in for the editor that loads the scene: it builds the arena as the scene would
-// hold it, runs its frames and plays it from typed lines.
+// The host's part: builds the arena as the scene would hold it, runs its frames and plays typed lines.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -33,13 +32,13 @@ public class Arena
         BladeLeg p = body.AddComponent<BladeLeg>();
         p.god = god;
         p.slashLayerMask = 1 << EnemyLayer;
-        GameObject cam = Child("Camera", body, Vector3.zero);
+        GameObject cam = Child("Camera", body);
         p.cam = cam.AddComponent<CinemachineVirtualCamera>();
         cam.AddComponent<CinemachineComposer>().m_TrackedObjectOffset = Vector3.up * 1.5f;
         cam.AddComponent<Animator>();
         GameObject gun = Child("Gun", body, Vector3.forward / 2);
         p.muzzleFlash = gun.AddComponent<MuzzlleFlash>();
-        p.muzzleFlash.flash = Child("Flash", gun, Vector3.zero);
+        p.muzzleFlash.flash = Child("Flash", gun);
         p.muzzleFlash.flash.SetActive(false);
         p.shotgunSound = gun.AddComponent<AudioSource>();
         p.shotParticle = gun.AddComponent<ParticleSystem>();
@@ -60,7 +59,7 @@ public class Arena
         s.tower = Body("Tower", EnemyLayer, true).AddComponent<Tower>();
         GameObject floater = Body("Floater", EnemyLayer, false);
         s.her = floater.AddComponent<Floater>();
-        s.her.heart = Child("Heart", floater, Vector3.zero).transform;
+        s.her.heart = Child("Heart", floater).transform;
         s.her.lineRenderer = floater.AddComponent<LineRenderer>();
         s.her.shotSound = floater.AddComponent<AudioSource>();
         s.her.rayMask = 1 << PlayerLayer;
@@ -72,7 +71,7 @@ public class Arena
         return new Arena { player = p, sequencer = s };
     }
 
-    // An inactive object with a collider, as the prefabs are.
+    // Inactive, as the prefabs are.
     private static GameObject Body(string name, int layer, bool rigidbody)
     {
         GameObject o = new GameObject(name) { layer = layer };
@@ -82,7 +81,7 @@ public class Arena
         return o;
     }
 
-    private static GameObject Child(string name, GameObject parent, Vector3 localPosition)
+    private static GameObject Child(string name, GameObject parent, Vector3 localPosition = default)
     {
         GameObject o = new GameObject(name);
         o.transform.SetParent(parent.transform, false);
@@ -101,9 +100,9 @@ public class Arena
         string[] parts = line.Split(',');
         string[][] inputs = parts.Skip(1).Select(x => x.Split('=').Select(y => y.Trim()).ToArray()).ToArray();
         if (!float.TryParse(parts[0], out float seconds) || inputs.Any(x => x.Length > 2 || x.Length == 2 && !float.TryParse(x[1], out _))) return false;
-        foreach (string[] x in inputs) if (x.Length == 1) Host.Press(x[0]); else Host.SetAxis(x[0], float.Parse(x[1]));
+        foreach (string[] x in inputs) if (x.Length == 1) Host.pressed.Add(x[0]); else Host.axes[x[0]] = float.Parse(x[1]);
         Run(seconds);
-        foreach (string[] x in inputs) if (x.Length == 2) Host.SetAxis(x[0], 0);
+        foreach (string[] x in inputs) Host.axes.Remove(x[0]);
         return true;
     }
 
@@ -112,12 +111,13 @@ public class Arena
         GameManager gm = GameManager.gameManager;
         Animator animator = player.GetComponent<Animator>();
         Transform t = player.transform, m = sequencer.mirroredBladeLeg.transform;
+        EndScreen end = gm.endScreen;
         return $"t={Time.time:F2} pos={V(t.position)} yaw={t.rotation.eulerAngles.y:F0} aim={animator.GetFloat("aim"):F2} " +
             $"frozen={player.frozen} dead={animator.GetBool("death")} crawlers={Count<Crawler>()} towers={Count<Tower>()} " +
             $"floaters={Count<Floater>()} mirrored={m.gameObject.activeSelf}@{V(m.position)} " +
             $"gates={string.Join("/", gm.bloodGate.bloodGates.Select(g => g.localScale.y.ToString("F2")))} " +
-            $"blood={gm.enemyBlood.particles.particleCount} over={gm.gameOver} won={gm.gameWon} end=\"{gm.endScreen.endText.text}\" " +
-            $"endAlpha={gm.endScreen.endText.color.a:F2} buttons={gm.endScreen.buttons.alpha:F2} cursor={Cursor.lockState}";
+            $"blood={gm.enemyBlood.particles.particleCount} over={gm.gameOver} won={gm.gameWon} end=\"{end.endText.text}\" " +
+            $"endAlpha={end.endText.color.a:F2} buttons={end.buttons.alpha:F2} cursor={Cursor.lockState}";
     }
 
     private static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;

@@ -2,8 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Holds the parts of the round, which register with it on Start. It starts the round once they
-/// have, and ends it with a game over or a win.
+/// Every part registers with it on Start. It starts the round, and ends it with a game over or a win.
 /// </summary>
 public class GameManager : MonoBehaviour
 {

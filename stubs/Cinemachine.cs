@@ -1,4 +1,4 @@
-// Stand-in for Cinemachine: a virtual camera whose pipeline components sit on its own object. Nothing is rendered.
+// Stand-in for Cinemachine: the camera's components sit on its own object. Nothing is rendered.
 using UnityEngine;
 
 namespace Cinemachine;

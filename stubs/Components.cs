@@ -1,17 +1,17 @@
-// Stand-in for the Unity engine's built-in components and services (UnityEngine): physics with sphere
-// colliders, particles, animator, audio, time, input, cursor. Nothing is drawn or heard.
+// Stand-in for the Unity engine's built-in components and services (UnityEngine). Nothing is drawn or heard.
 using System.Collections.Generic;
 using System.Linq;
+using Stubs;
 
 namespace UnityEngine;
 
-public enum ForceMode { Force, Impulse }
+public enum ForceMode { Impulse }
 public enum CursorLockMode { None, Locked }
 
 public class Rigidbody : Component
 {
     public Vector3 velocity, angularVelocity;
-    public bool useGravity = true, freezeRotation;
+    public bool freezeRotation;
     public void AddTorque(float x, float y, float z, ForceMode mode) => angularVelocity += new Vector3(x, y, z);
 }
 
@@ -36,7 +36,6 @@ public struct LayerMask
 
 public static class Physics
 {
-    public static Vector3 gravity = new Vector3(0, -9.81f, 0);
     private static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
     public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
@@ -44,12 +43,11 @@ public static class Physics
 
     private static bool Touch(SphereCollider c, Vector3 position, float radius) => (c.transform.position - position).magnitude < c.radius + radius;
 
-    // Gravity, a floor at y = 0, and OnCollisionEnter at two colliders' first contact.
     internal static void Step(float deltaTime)
     {
         foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>())
         {
-            if (r.useGravity) r.velocity += gravity * deltaTime;
+            r.velocity += new Vector3(0, -9.81f * deltaTime, 0);
             Vector3 p = r.transform.position + r.velocity * deltaTime;
             if (p.y < 0) p.y = r.velocity.y = 0;
             r.transform.position = p;
@@ -126,15 +124,13 @@ public class CanvasGroup : Component
 public static class Time
 {
     public static float time { get; internal set; }
-    public static float deltaTime { get; internal set; }
+    public static float deltaTime => Host.deltaTime;
 }
 
 public static class Input
 {
-    internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-    internal static readonly HashSet<string> pressed = new HashSet<string>();
-    public static float GetAxis(string axisName) => axes.GetValueOrDefault(axisName);
-    public static bool GetButtonDown(string buttonName) => pressed.Contains(buttonName);
+    public static float GetAxis(string axisName) => Host.axes.GetValueOrDefault(axisName);
+    public static bool GetButtonDown(string buttonName) => Host.pressed.Contains(buttonName);
 }
 
 public static class Cursor

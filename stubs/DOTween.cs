@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): linear tweens and sequences, played on the host's frame loop over game time.
+// Stand-in for DOTween (DG.Tweening): linear tweens and sequences, played on the host's frames.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,7 +22,7 @@ public class Tween
         DOTween.tweens.Add(this);
     }
 
-    // False once complete. An endless tween runs forth and back.
+    // An endless tween runs forth and back.
     internal bool Update(float deltaTime)
     {
         elapsed += deltaTime;
@@ -76,7 +76,6 @@ public static class DOTween
 
 public static class ShortcutExtensions
 {
-    // Takes the start value when it first runs.
     private static Tween To(Func<float> get, Action<float> set, float endValue, float duration)
     {
         float? from = null;

@@ -1,5 +1,4 @@
-// Stand-in for the editor's player loop (not Unity API): runs one frame at a time in Unity's order, takes the
-// host's input, and clears the world between tests.
+// Stand-in for the editor's player loop (not Unity API): runs frames, takes input, clears the world.
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
@@ -13,16 +12,20 @@ public static class Host
     internal static readonly List<GameObject> objects = new List<GameObject>();
     internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-    public static void SetAxis(string axisName, float value) => Input.axes[axisName] = value;
-    public static void Press(string buttonName) => Input.pressed.Add(buttonName);
+    // The axes held and the buttons pressed this frame.
+    public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+    public static readonly HashSet<string> pressed = new HashSet<string>();
 
-    // Start before a behaviour's first update, then FixedUpdate, physics, Update, coroutines, tweens, LateUpdate.
+    // Start before a behaviour's first update.
     public static void Frame()
     {
         Time.time = (float)(time += deltaTime);
-        Time.deltaTime = deltaTime;
         foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
-            if (!b.started) b.Begin();
+            if (!b.started)
+            {
+                b.started = true;
+                b.Call("Start");
+            }
         Send("FixedUpdate");
         Physics.Step(deltaTime);
         Send("Update");
@@ -30,7 +33,7 @@ public static class Host
             if (coroutines.Contains(c) && time >= c.resumeAt - 1e-4 && !c.Step()) coroutines.Remove(c);
         DOTween.Update(deltaTime);
         Send("LateUpdate");
-        Input.pressed.Clear();
+        pressed.Clear();
     }
 
     private static void Send(string message)
@@ -44,8 +47,7 @@ public static class Host
         objects.Clear();
         coroutines.Clear();
         DOTween.tweens.Clear();
-        Input.axes.Clear();
+        axes.Clear();
         time = 0;
-        Cursor.lockState = CursorLockMode.None;
     }
 }

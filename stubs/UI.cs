@@ -3,6 +3,6 @@ namespace UnityEngine.UI;
 
 public class Text : Component
 {
-    public string text = "";
+    public string text;
     public Color color = new Color(1, 1, 1);
 }

@@ -26,9 +26,8 @@ public class Object
         var map = new Dictionary<Object, Object>();
         GameObject copy = (original as Component).gameObject.Copy(map, null);
         foreach (Component c in map.Values.OfType<Component>())
-            for (Type type = c.GetType(); type != typeof(Object); type = type.BaseType)
-                foreach (FieldInfo f in type.GetFields(Members | BindingFlags.DeclaredOnly))
-                    if (f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped);
+            foreach (FieldInfo f in c.GetType().GetFields(Members))
+                if (f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped);
         copy.Enable();
         return (T)map[original];
     }
@@ -40,7 +39,6 @@ public class GameObject : Object
     public int layer;
     public readonly Transform transform;
     internal readonly List<Component> components = new List<Component>();
-    private bool active = true;
 
     public GameObject(string name)
     {
@@ -49,8 +47,8 @@ public class GameObject : Object
         Host.objects.Add(this);
     }
 
-    public bool activeSelf => active;
-    public bool activeInHierarchy => active && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
+    public bool activeSelf { get; private set; } = true;
+    public bool activeInHierarchy => activeSelf && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
 
     public T AddComponent<T>() where T : Component
     {
@@ -64,16 +62,14 @@ public class GameObject : Object
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
     public bool CompareTag(string tag) => this.tag == tag;
 
-    // Deactivating stops the coroutines of the behaviours below.
     public void SetActive(bool value)
     {
-        if (active == value) return;
-        active = value;
+        if (activeSelf == value) return;
+        activeSelf = value;
         if (value) Enable();
         else Host.coroutines.RemoveAll(c => !c.owner.gameObject.activeInHierarchy);
     }
 
-    // Calls the method on every behaviour of this object, private ones included; a missing receiver is no error.
     public void SendMessage(string methodName, object value = null)
     {
         foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToArray()) b.Call(methodName, value);
@@ -88,7 +84,7 @@ public class GameObject : Object
 
     internal GameObject Copy(Dictionary<Object, Object> map, Transform parent)
     {
-        GameObject copy = new GameObject(name) { tag = tag, layer = layer, active = active };
+        GameObject copy = new GameObject(name) { tag = tag, layer = layer, activeSelf = activeSelf };
         Transform t = copy.transform;
         (map[this], map[transform]) = (copy, t);
         (t.localPosition, t.localRotation, t.localScale) = (transform.localPosition, transform.localRotation, transform.localScale);
@@ -115,7 +111,6 @@ public class Component : Object
     internal object Clone() => MemberwiseClone();
 }
 
-// A child keeps its position and rotation relative to its parent, so it moves with it.
 public class Transform : Component
 {
     public Vector3 localPosition;
@@ -166,12 +161,6 @@ public class MonoBehaviour : Component
         return c;
     }
 
-    internal void Begin()
-    {
-        started = true;
-        Call("Start");
-    }
-
     internal void Enable()
     {
         if (!awake) Call("Awake");
@@ -193,7 +182,7 @@ public class Coroutine
     internal IEnumerator routine;
     internal double resumeAt;
 
-    // Moves to the next yield: a WaitForSeconds waits its time, anything else one frame.
+    // A WaitForSeconds waits its time, anything else one frame.
     internal bool Step()
     {
         if (!routine.MoveNext()) return false;
@@ -226,8 +215,7 @@ public struct Vector3
     public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-    public static Vector3 operator -(Vector3 a) => a * -1;
-    public static Vector3 operator -(Vector3 a, Vector3 b) => a + -b;
+    public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator /(Vector3 a, float d) => a * (1 / d);
 

@@ -37,6 +37,7 @@ public class GameTests
     {
         Arena a = Arena.Build();
         Transform t = a.player.transform;
+        Animator animator = a.player.GetComponent<Animator>();
         a.Play("1, Vertical=1");
         a.Play("0.5");
         Assert.Equal(5, t.position.z, 1);
@@ -44,9 +45,9 @@ public class GameTests
         a.Play("0.4, Vertical=1");
         Assert.Equal(2, t.position.x, 1);
         a.Play("1, Mouse Y=10");
-        Assert.Equal(1.5f, a.player.GetComponent<Animator>().GetFloat("aim"));
+        Assert.Equal(1.5f, animator.GetFloat("aim"));
         a.Play("1, Mouse Y=-10");
-        Assert.Equal(0, a.player.GetComponent<Animator>().GetFloat("aim"));
+        Assert.Equal(0, animator.GetFloat("aim"));
     }
 
     [Fact]
@@ -98,6 +99,7 @@ public class GameTests
     public void ScheduleDropsTowersThenFloatersThenTheMirroredEnemyAndGodModeIgnoresDeaths()
     {
         Arena a = Arena.Build(god: true);
+        GameObject mirrored = a.sequencer.mirroredBladeLeg.gameObject;
         a.Run(48.9f);
         Assert.Empty(Live<Tower>());
         a.Run(0.2f);
@@ -109,9 +111,9 @@ public class GameTests
         a.Run(0.2f);
         Assert.Single(Live<Floater>());
         a.Run(60.8f);
-        Assert.False(a.sequencer.mirroredBladeLeg.gameObject.activeSelf);
+        Assert.False(mirrored.activeSelf);
         a.Run(0.2f);
-        Assert.True(a.sequencer.mirroredBladeLeg.gameObject.activeSelf);
+        Assert.True(mirrored.activeSelf);
         // God mode has ignored every crawler's contact.
         Assert.False(Gm.gameOver);
     }
