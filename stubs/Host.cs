@@ -16,7 +16,6 @@ public static class Host
     public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
     public static readonly HashSet<string> pressed = new HashSet<string>();
 
-    // Start before a behaviour's first update.
     public static void Frame()
     {
         Time.time = (float)(time += deltaTime);

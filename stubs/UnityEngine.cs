@@ -59,20 +59,12 @@ public class GameObject : Object
         return c;
     }
 
-    public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-    public bool CompareTag(string tag) => this.tag == tag;
-
     public void SetActive(bool value)
     {
         if (activeSelf == value) return;
         activeSelf = value;
         if (value) Enable();
         else Host.coroutines.RemoveAll(c => !c.owner.gameObject.activeInHierarchy);
-    }
-
-    public void SendMessage(string methodName, object value = null)
-    {
-        foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToArray()) b.Call(methodName, value);
     }
 
     internal void Enable()
@@ -105,9 +97,15 @@ public class Component : Object
 {
     public GameObject gameObject;
     public Transform transform => gameObject.transform;
-    public T GetComponent<T>() => gameObject.GetComponent<T>();
-    public bool CompareTag(string tag) => gameObject.CompareTag(tag);
-    public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
+    public T GetComponent<T>() => gameObject.components.OfType<T>().FirstOrDefault();
+    public bool CompareTag(string tag) => gameObject.tag == tag;
+
+    // Calls every behaviour of the object that has the method; a missing receiver is no error.
+    public void SendMessage(string methodName, object value = null)
+    {
+        foreach (MonoBehaviour b in gameObject.components.OfType<MonoBehaviour>().ToArray()) b.Call(methodName, value);
+    }
+
     internal object Clone() => MemberwiseClone();
 }
 

@@ -128,7 +128,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ShotKillsTheCrawlerAheadAndTheMirroredCopyShootsToo()
+    public void ShotKillsTheCrawlerAndTowerAheadAndTheMirroredCopyShootsToo()
     {
         Arena a = Arena.Build();
         a.Play("1.6");
@@ -136,15 +136,16 @@ public class GameTests
         a.sequencer.mirroredBladeLeg.Enable();
         Crawler ahead = Spawn(a, 2, 6);
         Crawler mirrored = Spawn(a, -2, 6);
+        Tower tower = a.sequencer.tower.Spawn(new Vector3(2, 0, 9), Quaternion.identity);
         a.Play("0.1");
         a.Play("0.1, Fire1");
-        Assert.True(ahead.dead && mirrored.dead && ahead.GetComponent<Rigidbody>().velocity.z > 5);
+        Assert.True(ahead.dead && mirrored.dead && !tower.gameObject.activeSelf && ahead.GetComponent<Rigidbody>().velocity.z > 5);
         Crawler late = Spawn(a, 2, 6);
         a.Play("0.2, Fire1");
         Assert.False(late.dead);
-        Assert.Equal(0, Gm.enemyBlood.particles.particleCount);
+        Assert.Equal(30, Gm.enemyBlood.particles.particleCount);
         a.Play("1");
-        Assert.Equal(60, Gm.enemyBlood.particles.particleCount);
+        Assert.Equal(90, Gm.enemyBlood.particles.particleCount);
         Assert.False(ahead.gameObject.activeSelf);
     }
 
@@ -174,7 +175,8 @@ public class GameTests
         a.Play("0.1, Fire1");
         Assert.True(Gm.gameWon && !a.sequencer.mirroredBladeLeg.gameObject.activeSelf);
         Assert.Equal("YOU WIN", Gm.endScreen.endText.text);
-        a.player.Death();
+        a.sequencer.tower.Spawn(a.player.transform.position + Vector3.up, Quaternion.identity);
+        a.Play("0.5");
         Assert.False(a.player.inControl || Gm.gameOver);
     }
 }
