@@ -54,7 +54,7 @@ public class GameTests
     public void CrawlerContactKillsThePlayerAndEndsTheRound()
     {
         Arena a = Arena.Build();
-        while (!Gm.gameOver) a.Run(0.02f);
+        while (!Gm.gameOver && Time.time < 20) a.Run(0.02f);
         Assert.False(a.player.inControl);
         a.Run(1);
         Assert.Equal("GAME OVER", Gm.endScreen.endText.text);
