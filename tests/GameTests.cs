@@ -80,6 +80,9 @@ public class GameTests
         a.player.Freeze();
         a.Play("1");
         Assert.True(a.player.inControl && !a.player.frozen);
+        a.player.Freeze();
+        a.Play("1.3");
+        Assert.True(a.player.frozen);
     }
 
     [Fact]
