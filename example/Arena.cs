@@ -94,7 +94,7 @@ public class Arena
         for (int i = 0; i < Math.Round(seconds / Host.deltaTime); i++) Host.Frame();
     }
 
-    // "seconds[, Axis=value]...[, Button]...": the axes are held, the buttons pressed on the first frame.
+    // Axes are held for the line's seconds, buttons pressed on its first frame.
     public bool Play(string line)
     {
         string[] parts = line.Split(',');

@@ -46,7 +46,6 @@ public static class Host
         objects.Clear();
         coroutines.Clear();
         DOTween.tweens.Clear();
-        axes.Clear();
         time = 0;
     }
 }

@@ -4,5 +4,5 @@ namespace UnityEngine.UI;
 public class Text : Component
 {
     public string text;
-    public Color color = new Color(1, 1, 1);
+    public Color color;
 }

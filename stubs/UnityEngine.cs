@@ -24,7 +24,7 @@ public class Object
     public static T Instantiate<T>(T original) where T : Object
     {
         var map = new Dictionary<Object, Object>();
-        GameObject copy = (original as Component).gameObject.Copy(map, null);
+        GameObject copy = (original as Component).gameObject.Copy(map);
         foreach (Component c in map.Values.OfType<Component>())
             foreach (FieldInfo f in c.GetType().GetFields(Members))
                 if (f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped);
@@ -37,16 +37,16 @@ public class GameObject : Object
 {
     public string tag = "Untagged";
     public int layer;
-    public readonly Transform transform;
     internal readonly List<Component> components = new List<Component>();
 
     public GameObject(string name)
     {
         this.name = name;
-        transform = AddComponent<Transform>();
+        AddComponent<Transform>();
         Host.objects.Add(this);
     }
 
+    public Transform transform => (Transform)components[0];
     public bool activeSelf { get; private set; } = true;
     public bool activeInHierarchy => activeSelf && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
 
@@ -74,21 +74,20 @@ public class GameObject : Object
         foreach (Transform child in transform.children.ToArray()) child.gameObject.Enable();
     }
 
-    internal GameObject Copy(Dictionary<Object, Object> map, Transform parent)
+    // The copied components' references are pointed at the copy afterwards.
+    internal GameObject Copy(Dictionary<Object, Object> map)
     {
         GameObject copy = new GameObject(name) { tag = tag, layer = layer, activeSelf = activeSelf };
-        Transform t = copy.transform;
-        (map[this], map[transform]) = (copy, t);
-        (t.localPosition, t.localRotation, t.localScale) = (transform.localPosition, transform.localRotation, transform.localScale);
-        if (parent) t.SetParent(parent, false);
-        foreach (Component c in components.Skip(1))
+        map[this] = copy;
+        copy.components.Clear();
+        foreach (Component c in components)
         {
             Component k = (Component)c.Clone();
             if (k is MonoBehaviour b) b.awake = b.started = false;
             copy.components.Add(k);
             map[c] = k;
         }
-        foreach (Transform child in transform.children) child.gameObject.Copy(map, t);
+        copy.transform.children = transform.children.Select(child => child.gameObject.Copy(map).transform).ToList();
         return copy;
     }
 }
@@ -114,7 +113,7 @@ public class Transform : Component
     public Vector3 localPosition;
     public Quaternion localRotation = Quaternion.identity;
     public Vector3 localScale = Vector3.one;
-    internal readonly List<Transform> children = new List<Transform>();
+    internal List<Transform> children = new List<Transform>();
     public Transform parent { get; private set; }
     public Transform root => parent ? parent.root : this;
     public Vector3 forward => rotation * Vector3.forward;

@@ -54,6 +54,7 @@ public class GameTests
     public void CrawlerContactKillsThePlayerAndEndsTheRound()
     {
         Arena a = Arena.Build();
+        a.sequencer.tower.Spawn(new Vector3(9, 0, 9), Quaternion.identity);
         while (!Gm.gameOver && Time.time < 20) a.Run(0.02f);
         Assert.False(a.player.inControl);
         a.Run(1);
@@ -61,6 +62,7 @@ public class GameTests
         Assert.InRange(Gm.endScreen.endText.color.a, 0.3f, 0.7f);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.All(Live<Crawler>(), c => Assert.True(c.dead));
+        Assert.Empty(Live<Tower>());
         a.Run(1.5f);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
         Assert.InRange(Gm.endScreen.buttons.alpha, 0.2f, 1);
