@@ -53,12 +53,13 @@ public static class Physics
             r.transform.position = p;
         }
         SphereCollider[] colliders = Object.FindObjectsOfType<SphereCollider>();
+        bool[] bodies = colliders.Select(c => (bool)c.GetComponent<Rigidbody>()).ToArray();
         touching.RemoveWhere(pair => !colliders.Contains(pair.Item1) || !colliders.Contains(pair.Item2));
         for (int i = 0; i < colliders.Length; i++)
             for (int j = i + 1; j < colliders.Length; j++)
             {
                 SphereCollider a = colliders[i], b = colliders[j];
-                if (!(a.GetComponent<Rigidbody>() || b.GetComponent<Rigidbody>()) || !Touch(a, b.transform.position, b.radius)) touching.Remove((a, b));
+                if (!(bodies[i] || bodies[j]) || !Touch(a, b.transform.position, b.radius)) touching.Remove((a, b));
                 else if (touching.Add((a, b)))
                 {
                     a.SendMessage("OnCollisionEnter", new Collision { collider = b });
