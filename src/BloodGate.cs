@@ -50,7 +50,7 @@ public class BloodGate : MonoBehaviour
         {
             offset.x = 0;
         }
-        else if (offset.y < 0)
+        else if (offset.x < 0)
         {
             offset.x = 1;
         }

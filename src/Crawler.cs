@@ -78,6 +78,7 @@ public class Crawler : MonoBehaviour
 
     public void Damage()
     {
+        if (dead) return;
         r.freezeRotation = false;
         // Knocked away from the player. The integer Random.Range excludes its maximum, so the push
         // is 8..14 and each torque axis is 0..9.

@@ -136,8 +136,8 @@ public static class Input
 
 public static class Cursor
 {
-    public static CursorLockMode lockState { get; set; }
-    public static bool visible { get; set; }
+    public static CursorLockMode lockState;
+    public static bool visible;
 }
 
 public static class Random
@@ -154,6 +154,6 @@ public static class Debug
 
 public static class Gizmos
 {
-    public static Color color { get; set; }
+    public static Color color;
     public static void DrawWireSphere(Vector3 center, float radius) { }
 }

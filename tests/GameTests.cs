@@ -94,6 +94,8 @@ public class GameTests
         Crawler c = Spawn(a, 0, 10);
         a.Run(0.02f);
         c.Damage();
+        c.Damage();
+        Assert.InRange(c.GetComponent<Rigidbody>().velocity.z, 8, 14);
         a.Run(1.02f);
         Assert.False(c.gameObject.activeSelf);
         Assert.Same(c, Spawn(a, 0, 10));
